@@ -313,6 +313,9 @@ public class MainForm : Form
                 // The checkbox is kept in step so the next roll starts with the same mirror
                 // setting.
                 case Keys.M:      prompter.Mirror = !prompter.Mirror; cbMirror.Checked = prompter.Mirror; return true;
+                // Voice is switched through the box and its Pro check, after the roll ends as on
+                // Esc; with Pro the roll starts again, and StartPrompting starts the recogniser.
+                case Keys.V:      StopPrompting(); cbVoice.Checked = !cbVoice.Checked; if (IsPro()) StartPrompting(); return true;
                 // The slider range 1–20 maps to a prompter speed of 0.6–12; for example, the
                 // default 8 gives 4.8. Clamping keeps the TrackBar from throwing on an
                 // out-of-range value.

@@ -152,6 +152,21 @@ public class JobTests
     }
 
     [Fact]
+    public void VKeyWithoutPro_EndsTheRollAndOpensGetPro()
+    {
+        using (MainForm f = UI.Open())
+        {
+            UI.Find<Button>(f, "Start prompting").PerformClick();
+            Assert.True(UI.Key(f, Keys.V));
+            Assert.False(UI.Find<CheckBox>(f, "Follow my voice").Checked);
+            Assert.Equal("Get Pro", UI.Title(f));
+            Assert.Equal(NeedsPro, UI.Get<Label>(f, "lblProStatus").Text);
+            Assert.False(UI.Get<bool>(f, "prompting"));
+            Assert.False(UI.Get<PrompterSurface>(f, "prompter").Visible);
+        }
+    }
+
+    [Fact]
     public void GetPro_RefusesEmptyFieldsAndWrongKeysAndStaysFree()
     {
         using (MainForm f = UI.Open())
