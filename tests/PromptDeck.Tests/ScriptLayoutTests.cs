@@ -5,18 +5,18 @@ using Xunit;
 // The rules of ScriptLayout that rolling and voice-follow rest on.
 public class ScriptLayoutTests
 {
-    static ScriptLayout Build(string script, float width, out Graphics g, out Font font)
+    static readonly Graphics g = Graphics.FromImage(new Bitmap(10, 10));
+    static readonly Font font = new Font("Segoe UI", 20);
+
+    static ScriptLayout Build(string script, float width)
     {
-        g = Graphics.FromImage(new Bitmap(10, 10));
-        font = new Font("Segoe UI", 20);
         return ScriptLayout.Build(script, font, width, g);
     }
 
     [Fact]
     public void Wrapping_BreaksOnlyAfterAWordAndKeepsLinesWithinTheWidth()
     {
-        Graphics g; Font font;
-        ScriptLayout l = Build("go on Incomprehensibilities now and then we go on again", 150, out g, out font);
+        ScriptLayout l = Build("go on Incomprehensibilities now and then we go on again", 150);
         Assert.Contains("Incomprehensibilities", l.Lines);
         Assert.True(g.MeasureString("Incomprehensibilities", font).Width > 150);
         Assert.All(l.Lines.Where(s => s.Contains(" ")), s => Assert.True(g.MeasureString(s, font).Width <= 150));
@@ -26,8 +26,7 @@ public class ScriptLayoutTests
     [Fact]
     public void BlankParagraph_KeepsALineAndYForWordPassesOverIt()
     {
-        Graphics g; Font font;
-        ScriptLayout l = Build("one\r\n\r\ntwo", 400, out g, out font);
+        ScriptLayout l = Build("one\r\n\r\ntwo", 400);
         Assert.Equal(new[] { "one", "", "two" }, l.Lines);
         Assert.Equal(new[] { "one", "two" }, l.Words);
         Assert.Equal(3 * l.LineHeight, l.TotalHeight);
@@ -38,8 +37,7 @@ public class ScriptLayoutTests
     [Fact]
     public void FindWord_SearchesForwardWithinTheLookaheadAndSkipsShortWords()
     {
-        Graphics g; Font font;
-        ScriptLayout l = Build("The cat sat on a mat, the end.", 400, out g, out font);
+        ScriptLayout l = Build("The cat sat on a mat, the end.", 400);
         Assert.Equal(6, l.FindWord(1, "THE", 10));
         Assert.Equal(5, l.FindWord(0, "mat!", 10));
         Assert.Equal(-1, l.FindWord(0, "mat", 5));
