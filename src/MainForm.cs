@@ -152,7 +152,7 @@ public class MainForm : Form
     {
         Panel page = new Panel { BackColor = BG, Padding = new Padding(16) };
         // right column: roll settings
-        Panel left = new Panel { Dock = DockStyle.Right, Width = 290, BackColor = PANEL, Padding = new Padding(16) };
+        Panel right = new Panel { Dock = DockStyle.Right, Width = 290, BackColor = PANEL, Padding = new Padding(16) };
 
         Label head = new Label { Text = "Roll settings", Font = new Font("Segoe UI", 12f, FontStyle.Bold),
             ForeColor = ACCENT2, Dock = DockStyle.Top, Height = 34 };
@@ -189,11 +189,11 @@ public class MainForm : Form
         lblKeys.Text = "Space pause · ←/→ speed · ↑/↓ size\nM mirror · V voice · R restart · Esc back";
         lblKeys.ForeColor = DIM; lblKeys.Dock = DockStyle.Bottom; lblKeys.Height = 60; lblKeys.Font = new Font("Segoe UI", 8.5f);
 
-        left.Controls.Add(lblKeys); left.Controls.Add(btnRoll); left.Controls.Add(pad2);
-        left.Controls.Add(cbVoice); left.Controls.Add(cbMirror); left.Controls.Add(pad);
-        left.Controls.Add(lblSize); left.Controls.Add(tbSize); left.Controls.Add(l2);
-        left.Controls.Add(lblSpeed); left.Controls.Add(tbSpeed); left.Controls.Add(l1);
-        left.Controls.Add(head);
+        right.Controls.Add(lblKeys); right.Controls.Add(btnRoll); right.Controls.Add(pad2);
+        right.Controls.Add(cbVoice); right.Controls.Add(cbMirror); right.Controls.Add(pad);
+        right.Controls.Add(lblSize); right.Controls.Add(tbSize); right.Controls.Add(l2);
+        right.Controls.Add(lblSpeed); right.Controls.Add(tbSpeed); right.Controls.Add(l1);
+        right.Controls.Add(head);
 
         // script panel
         Panel mid = new Panel { Dock = DockStyle.Fill, Padding = new Padding(0, 0, 16, 0) };
@@ -206,7 +206,7 @@ public class MainForm : Form
         tbScript.Font = new Font("Segoe UI", 12f); tbScript.Text = SAMPLE_SCRIPT.Replace("\n", Environment.NewLine);
         mid.Controls.Add(tbScript); mid.Controls.Add(lbl);
 
-        page.Controls.Add(mid); page.Controls.Add(left);
+        page.Controls.Add(mid); page.Controls.Add(right);
         AddPage(0, page);
     }
 
