@@ -82,8 +82,6 @@ public class PrompterSurface : Control {
         // draw lines
         GraphicsState st = g.Save();
         if (Mirror) { g.TranslateTransform(W,0); g.ScaleTransform(-1,1);} // mirror horizontally
-        Font f = drawFont;
-        using (SolidBrush br = new SolidBrush(TEXT))
         using (StringFormat sf = new StringFormat(){ Alignment=StringAlignment.Center}) {
             // determine visible range
             int first = Math.Max(0, (int)(offset/Lay.LineHeight) - 1);
@@ -106,7 +104,7 @@ public class PrompterSurface : Control {
                 // Near-transparent lines are skipped rather than drawn.
                 if (a < 8) continue;
                 using (SolidBrush lb = new SolidBrush(Color.FromArgb(a, TEXT))) {
-                    g.DrawString(Lay.Lines[li], f, lb, new RectangleF(cx - textW/2f, y, textW, Lay.LineHeight), sf);
+                    g.DrawString(Lay.Lines[li], drawFont, lb, new RectangleF(cx - textW/2f, y, textW, Lay.LineHeight), sf);
                 }
             }
         }
