@@ -319,13 +319,13 @@ public class MainForm : Form
                 // The slider range 1–20 maps to a prompter speed of 0.6–12; for example, the
                 // default 8 gives 4.8. Clamping keeps the TrackBar from throwing on an
                 // out-of-range value.
-                case Keys.Left:   tbSpeed.Value = Math.Max(1, tbSpeed.Value - 1); prompter.Speed = tbSpeed.Value * 0.6f; return true;
-                case Keys.Right:  tbSpeed.Value = Math.Min(20, tbSpeed.Value + 1); prompter.Speed = tbSpeed.Value * 0.6f; return true;
+                case Keys.Left:   tbSpeed.Value = Math.Max(tbSpeed.Minimum, tbSpeed.Value - 1); prompter.Speed = tbSpeed.Value * 0.6f; return true;
+                case Keys.Right:  tbSpeed.Value = Math.Min(tbSpeed.Maximum, tbSpeed.Value + 1); prompter.Speed = tbSpeed.Value * 0.6f; return true;
                 // Size moves in steps of 4 within the slider's 18–64 range; from 38, one Up gives
                 // 42. The script is laid out again at the new size and keeps the current mirror
                 // state.
-                case Keys.Up:     tbSize.Value = Math.Min(64, tbSize.Value + 4); prompter.LoadScript(tbScript.Text, tbSize.Value, prompter.Mirror); return true;
-                case Keys.Down:   tbSize.Value = Math.Max(18, tbSize.Value - 4); prompter.LoadScript(tbScript.Text, tbSize.Value, prompter.Mirror); return true;
+                case Keys.Up:     tbSize.Value = Math.Min(tbSize.Maximum, tbSize.Value + 4); prompter.LoadScript(tbScript.Text, tbSize.Value, prompter.Mirror); return true;
+                case Keys.Down:   tbSize.Value = Math.Max(tbSize.Minimum, tbSize.Value - 4); prompter.LoadScript(tbScript.Text, tbSize.Value, prompter.Mirror); return true;
             }
         }
         return base.ProcessCmdKey(ref msg, k);
